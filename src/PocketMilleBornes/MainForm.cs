@@ -150,8 +150,8 @@ namespace PocketMilleBornes {
 		private Color humanForeColor = Color.FromArgb(124, 197, 118);
 		private Color humanBackColor = Color.FromArgb(0, 88, 37);
 		
-		private Color compTableColor = Color.FromArgb(16225308);
-		private Color humanTableColor = Color.FromArgb(3716425);
+		private Color compTableColor = Color.FromArgb(255, Color.FromArgb(16225308));
+		private Color humanTableColor = Color.FromArgb(255, Color.FromArgb(3716425));
 
 		#region Localization menu
 
@@ -364,7 +364,7 @@ namespace PocketMilleBornes {
 				Color.FromArgb(255, 0xff, 0, 255),
 				Color.FromArgb(255, 0xff, 0, 255));
 
-			string workDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string workDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			this.path = workDir + Path.DirectorySeparatorChar;
 
 			string locale = null;
@@ -568,7 +568,10 @@ namespace PocketMilleBornes {
 		/// </summary>
 		protected override void Dispose(bool disposing) {
 			// The locale is closed and the image resources released before _Release frees the back
-			// buffer and window Graphics. base.Dispose runs last.
+			// buffer and window Graphics. base.Dispose runs last. Application.Exit closes the form
+			// and then disposes it again, and the locale can be closed only once.
+			if (this.IsDisposed)
+				return;
 			Locale.Current.Close();
 
 			this.digitalsImage.Dispose();
@@ -1709,7 +1712,7 @@ namespace PocketMilleBornes {
 			if ( this.Difficulty == Game.GameDifficulty.DIFFICULTY_EASY) {
 				Player.CardDecision cd = this.Human.SelectedCardAvailableDecision;
 				// The action soft key does nothing when the selected card has no legal use.
-				if (cd!=Player.CardDecision.CARD_DECISION_NONE_AVAILABLE) {
+				if (cd!=Player.CardDecision.CARD_DECISION_NONE) {
 					this.game.HumanTurn(this.Human);
 				}
 			}
