@@ -269,7 +269,6 @@ namespace PocketMilleBornes.Tests
 			Assert.Equal(30, AppValue("AnimSpeed"));
 			Assert.Equal(3.0f, Field<float>(f, "MoveSpeed"), 3);
 			Assert.True(Item(Start(), "miAnimationFast").Checked);
-			Click(f, "miAnimationSlow");
 		}
 
 		[Fact]
