@@ -1609,6 +1609,7 @@ namespace PocketMilleBornes {
 
 					this.roadImage = new System.Drawing.Bitmap(this.roadImageStream);
 				}
+				Invalidate();
 			} catch (Exception) {
 			}
 		}

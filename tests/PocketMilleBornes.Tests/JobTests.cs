@@ -345,13 +345,16 @@ namespace PocketMilleBornes.Tests
 			MainForm f = Start();
 			Assert.True(Field<bool>(f, "isShowRoad"));
 			Assert.False(Field<bool>(f, "isLandscape"));
+			bool repainted = false;
+			f.Paint += delegate(object sender, PaintEventArgs e) { repainted |= e.ClipRectangle.Contains(f.ClientRectangle); };
 			f.ClientSize = new System.Drawing.Size(400, 268);
 			Application.DoEvents();
+			// The whole window is painted in the new layout, not only the strip the resize exposed.
+			Assert.True(repainted);
 			Assert.True(Field<bool>(f, "isLandscape"));
 			Assert.Equal(30, Field<System.Drawing.Bitmap>(f, "roadImage").Width);
 			Assert.Equal(55, Field<int>(f, "X00"));
 			Assert.Equal(16 + 55, Field<int>(f, "H_HAND_X"));
-			f.Refresh();
 		}
 	}
 }
