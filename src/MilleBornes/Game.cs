@@ -167,8 +167,8 @@ namespace MilleBornes
 		private int totalCScore;
 		private int totalHScore;
 		/// <summary>
-		/// Counts seats passed over because their hand was empty; the round ends once it reaches
-		/// the player count.
+		/// Counts seats passed over in a row because their hand was empty; the round ends once it
+		/// reaches the player count.
 		/// </summary>
 		private int emptyHands;
 		private Player[] players;
@@ -315,8 +315,8 @@ namespace MilleBornes
 				players[i].SelectedCard = 0;
 			}
 			// NextTurn adds one before the first turn, so the round opens at seat queryTurn, e.g.
-			// 1 in the first round, 2 in the second.
-			turnPlayer = (queryTurn - 1);
+			// 1 in the first round, 2 in the second, and back to 1 after the last seat.
+			turnPlayer = (queryTurn - 1) % (int)gameRule;
 		}
 		public event BeginGameHandler BeginGame;
 		public event EndGameHandler EndGame;
@@ -434,6 +434,7 @@ namespace MilleBornes
 				if (player.IsEmptyHand)
 				{
 					this.NextTurn();
+					return;
 				}
 				this.ComputerTurn(player);
 			}
@@ -597,6 +598,7 @@ namespace MilleBornes
 			}
 
 			// Skips seats with empty hands until a seat holding cards is found.
+			emptyHands = 0;
 			while (doIt)		
 			{
 				turnPlayer++;

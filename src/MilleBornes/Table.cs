@@ -312,9 +312,9 @@ namespace MilleBornes {
 							invalidSpeedLimitCard = true;
 						hasRightOfWay = true;
 					}
-                // Recomputed for every safety: true only when this safety cancelled the battle
-                // hazard, came as a coup fourre, and the player was moving before that hazard.
-                invalidBattleCardCanMove = invalidBattleCard && (coupFourre == true) && canMoveBeforeApplyHazardCard;
+                // Set when a safety cancelled the battle hazard as a coup fourre while the player
+                // was moving before that hazard; a later safety keeps it until a new battle card.
+                invalidBattleCardCanMove = invalidBattleCardCanMove || (invalidBattleCard && (coupFourre == true) && canMoveBeforeApplyHazardCard);
 			} else {
 				// Any card that is none of distance, hazard, remedy or safety is a hard error.
 				throw new Exception( "Что за карта такая - " + card + " ?" );

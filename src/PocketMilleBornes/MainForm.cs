@@ -480,6 +480,7 @@ namespace PocketMilleBornes {
 		}
 
 		private void SaveOptions(string optLocale, int optMaxPoints, Game.GameDifficulty optDifficulty, int optAnimSpeed) {
+			Locale.applyLocale(optLocale);
 			this.SaveOptionsLocale(optLocale);
 			this.SaveOptionsMaxPoints(optMaxPoints);
 			this.SaveOptionsDifficulty(optDifficulty);
@@ -487,7 +488,6 @@ namespace PocketMilleBornes {
 		}
 
 		private void SaveOptionsLocale(string optLocale) {
-			Locale.applyLocale(optLocale);
 			RegistryKey softwareKey = Registry.CurrentUser.CreateSubKey("Software");
 			RegistryKey pocketMilleBornesKey = softwareKey.CreateSubKey("PocketMilleBornes");
 			if (optLocale == null)
@@ -845,7 +845,9 @@ namespace PocketMilleBornes {
 			// with white keyed out. The final blit then keys out black over a backColor fill, so
 			// the two colours of the indicator come from these two passes, not from the glyph
 			// image.
-			gImg.FillRectangle(new SolidBrush(foreColor), 0, 0, memoryImage.Width, memoryImage.Height);
+			using (SolidBrush sb = new SolidBrush(foreColor)) {
+				gImg.FillRectangle(sb, 0, 0, memoryImage.Width, memoryImage.Height);
+			}
 
 			ImageAttributes attrs = new ImageAttributes();
 			attrs.SetColorKey(Color.White, Color.White);
@@ -866,8 +868,12 @@ namespace PocketMilleBornes {
 			ImageAttributes attrs2 = new ImageAttributes();
 			attrs2.SetColorKey(Color.Black, Color.Black);
 			Rectangle blitRect = new Rectangle(x, y, count * dWidth, dHeight);
-			g.FillRectangle(new SolidBrush(backColor), blitRect);
+			using (SolidBrush sb = new SolidBrush(backColor)) {
+				g.FillRectangle(sb, blitRect);
+			}
 			g.DrawImage(memoryImage, blitRect, 0, 0, memoryImage.Width, memoryImage.Height, GraphicsUnit.Pixel, attrs2);
+			attrs.Dispose();
+			attrs2.Dispose();
 			gImg.Dispose();
 			memoryImage.Dispose();
 		}
@@ -979,6 +985,7 @@ namespace PocketMilleBornes {
 			Pen penInvalidMove = new Pen(Color.Black);
 			g.DrawLine(penInvalidMove, x+2, y+2, x+CARD_WIDTH-2, y+CARD_HEIGHT-2);
 			g.DrawLine(penInvalidMove, x+CARD_WIDTH-2, y+2, x+2, y+CARD_HEIGHT-2);
+			penInvalidMove.Dispose();
 		}
 
 		private void DrawSafetyState(Graphics g, int x, int y, bool state, Card.CardType ct) {
@@ -1202,6 +1209,7 @@ namespace PocketMilleBornes {
 			// matching the extra pixel of width.
 			Rectangle rtSelCard = new Rectangle(selCardX, selCardY, CARD_WIDTH+1, MESSAGE_W);
 			gImg.DrawRectangle(penSelectedCard, rtSelCard);
+			penSelectedCard.Dispose();
 
 			if (this.Human.IsDropCard) {
 				DrawInvalidCard(this.gImg, selCardX, selCardY);
@@ -1453,7 +1461,7 @@ namespace PocketMilleBornes {
 			miAnimationFast.Text = Locale.Current.GetString("MENU_ANIMATION_SPEED_FAST");
 		}
 
-		private void ApplyLocale(string localeFile, MenuItem sender) {
+		private string ApplyLocale(string localeFile, MenuItem sender) {
 			// Painting is detached while the locale swaps its card, table and message images. It
 			// is reattached and forced afterwards.
 			Paint -= new PaintEventHandler(this.Form1_Paint);
@@ -1462,7 +1470,8 @@ namespace PocketMilleBornes {
 			} catch (BadSkinFormatException bsfe) {
 				MessageBox.Show( bsfe.Message );
 				// A locale whose files fail to load falls back to applyLocale(null) before the
-				// menus are relabelled.
+				// menus are relabelled, and null is returned to be stored as the default.
+				localeFile = null;
 				Locale.applyLocale( (string) null);
 			}
 			Localize();
@@ -1470,12 +1479,12 @@ namespace PocketMilleBornes {
 			OnSelectChanged();
 			Paint += new PaintEventHandler(this.Form1_Paint);
 			this.Refresh();
+			return localeFile;
 		}
 
 		private void miDefaultLanguage_Click(object sender, System.EventArgs e) {
 			// "eo" is the language chosen when no valid locale is stored.
-			this.ApplyLocale("eo", (MenuItem)sender);
-			this.SaveOptionsLocale("eo");
+			this.SaveOptionsLocale(this.ApplyLocale("eo", (MenuItem)sender));
 		}
 
 		private void checkSelectedLocale(MenuItem mi) {
@@ -1700,13 +1709,11 @@ namespace PocketMilleBornes {
 		}
 
 		private void miRussian_Click(object sender, EventArgs e) {
-			this.ApplyLocale("ru", (MenuItem)sender);
-			this.SaveOptionsLocale("ru");
+			this.SaveOptionsLocale(this.ApplyLocale("ru", (MenuItem)sender));
 		}
 
 		private void miEnglish_Click(object sender, EventArgs e) {
-			this.ApplyLocale("en", (MenuItem)sender);
-			this.SaveOptionsLocale("en");
+			this.SaveOptionsLocale(this.ApplyLocale("en", (MenuItem)sender));
 		}
 
 		private void miAction_Click(object sender, EventArgs e) {
@@ -1724,8 +1731,7 @@ namespace PocketMilleBornes {
 		}
 
 		private void miFrench_Click(object sender, EventArgs e) {
-			this.ApplyLocale("fr", (MenuItem)sender);
-			this.SaveOptionsLocale("fr");
+			this.SaveOptionsLocale(this.ApplyLocale("fr", (MenuItem)sender));
 		}
 
 	}

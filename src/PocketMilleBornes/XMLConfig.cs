@@ -95,8 +95,6 @@ namespace PocketMilleBornes
 		public void Clear()
 		{
 			options.Clear();
-			// After Clear the table is null, so any later lookup or setOption throws.
-			options = null;
 		}
 		public String getString(String name)
 		{

@@ -204,7 +204,11 @@ namespace PocketMilleBornes.Tests
 			MainForm f = Start();
 			Click(f, item == "miEsperanto" ? "miFrench" : "miEsperanto");
 			string before = Item(f, "miOptions").Text;
+			LocaleResource painted = null;
+			f.Paint += delegate { painted = Locale.Current; };
 			Click(f, item);
+			// The window was repainted with the language loaded once, and still in force.
+			Assert.Same(painted, Locale.Current);
 			Assert.NotEqual(before, Item(f, "miOptions").Text);
 			Assert.Equal(Text("MENU_OPTIONS"), Item(f, "miOptions").Text);
 			Assert.Equal(code, AppValue("Locale"));

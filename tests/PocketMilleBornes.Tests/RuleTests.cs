@@ -101,6 +101,56 @@ namespace PocketMilleBornes.Tests
 			Assert.True(g.TableTwo.canMove);
 			Assert.Equal(300, g.TemporaryTurnCompScore.CoupFourre);
 			Assert.Equal(1, g.TurnPlayer);
+			// A later safety, played as usual, leaves the target driving.
+			g.TableTwo.applyCard(C(Card.CardType.SAFETY_CARD_EXTRA_TANK));
+			Assert.True(g.TableTwo.canMove);
+		}
+
+		[Fact]
+		public void LateInARoundEmptyHandsArePassedOverUntilEveryHandIsEmpty()
+		{
+			Game g = new Game(Game.GameRule.GAME_RULE_2_PLAYERS, Game.GameDifficulty.DIFFICULTY_EASY, 5000);
+			int humanTurns = 0, ends = 0;
+			g.AnimateDecision += delegate { };
+			g.UpdateGame += delegate { };
+			g.BeginHumanTurn += delegate { humanTurns++; };
+			g.EndGame += delegate { ends++; return true; };
+			g.NewGame();
+			while (g.Deck.getFirst() != null) ;
+			Player human = g[0], computer = g[1];
+			System.Array.Clear(human.Hand, 0, 7);
+			System.Array.Clear(computer.Hand, 0, 7);
+			computer.Hand[0] = C(Card.CardType.SAFETY_CARD_RIGHT_OF_WAY);
+			for (int i = 0; i < 4; i++)
+				human.Hand[i] = C(Card.CardType.DISTANCE_CARD_25);
+			humanTurns = 0;
+			for (int left = 3; left >= 0; left--) {
+				human.IsDropCard = true;
+				g.HumanTurn(human);
+				Assert.Equal(left == 0 ? 1 : 0, ends);
+			}
+			// The computer's last card was a safety: it drew nothing and passed the turn once.
+			Assert.True(g.TableTwo.hasRightOfWay);
+			Assert.Equal(3, humanTurns);
+		}
+
+		[Fact]
+		public void EachRoundOpensAtTheNextSeatAndComesBackToTheFirst()
+		{
+			Game g = new Game(Game.GameRule.GAME_RULE_2_PLAYERS, Game.GameDifficulty.DIFFICULTY_EASY, 5000);
+			var plays = FormDriver.Record(g);
+			g.AnimateCoupFourre += delegate { };
+			g.UpdateGame += delegate { };
+			g.EndGame += delegate { return true; };
+			bool[] computerOpened = new bool[4];
+			g.NewGame();
+			for (int round = 0; round < 4; round++) {
+				if (round > 0)
+					g.ContinueGame();
+				computerOpened[round] = plays.Count > 0;
+				plays.Clear();
+			}
+			Assert.Equal(new[] { false, true, false, true }, computerOpened);
 		}
 
 		[Fact]
@@ -150,6 +200,8 @@ namespace PocketMilleBornes.Tests
 			Assert.Equal(13, back.getInt("N"));
 			Assert.Equal("x\\ny", back.getString("A"));
 			Assert.Throws<System.ArgumentException>(() => new XMLConfig(Xml("<s><data name=\"A\">1</data><data name=\"A\">2</data></s>")));
+			c.Clear();
+			Assert.Equal(5, c.getInt("N", 5));
 		}
 	}
 }
