@@ -390,7 +390,7 @@ namespace MilleBornes
 
 		public void ComputerTurn(Player player)
 		{
-			Card.CardType dealtHazText = Card.CardType.NOTHING;
+			Card.CardType dealtHazard = Card.CardType.NOTHING;
 			
 			Card card = player.MyTurn;
 			if (card != null)
@@ -402,7 +402,7 @@ namespace MilleBornes
 					AnimateDecision(player, card, Player.CardDecision.CARD_DECISION_ATTACK);
 
 					player.EnemyTable.applyCard(card);
-					dealtHazText = card.Type;
+					dealtHazard = card.Type;
 				}
 				else // not hazard
 				{
@@ -426,7 +426,7 @@ namespace MilleBornes
 				// of passing the turn.
 				if (!card.isSafety)
 				{
-					NextTurn(dealtHazText);
+					NextTurn(dealtHazard);
 					return;
 				}
 				
@@ -456,7 +456,7 @@ namespace MilleBornes
 		
 		public void HumanTurn(Player player)
 		{
-			Card.CardType dealtHazText = Card.CardType.NOTHING;
+			Card.CardType dealtHazard = Card.CardType.NOTHING;
 			Player.CardDecision decision = player.SelectedCardAvailableDecision;
 			if (decision != Player.CardDecision.CARD_DECISION_NONE)
 			{
@@ -470,7 +470,7 @@ namespace MilleBornes
 					if (card.isHazard)
 					{
 						player.EnemyTable.applyCard(card);
-						dealtHazText = card.Type;
+						dealtHazard = card.Type;
 					}
 					else
 						player.Table.applyCard(card);
@@ -486,7 +486,7 @@ namespace MilleBornes
 				// opponents can answer with a coup fourre.
 				if (null == card || decision == Player.CardDecision.CARD_DECISION_DROP || !card.isSafety)
 				{
-					NextTurn(dealtHazText);
+					NextTurn(dealtHazard);
 					return;
 				}
 				
@@ -498,7 +498,7 @@ namespace MilleBornes
 					UpdateGame();
 
 					if (player.IsEmptyHand)
-						this.NextTurn(dealtHazText);
+						this.NextTurn(dealtHazard);
 				}
 			}
 		}

@@ -729,9 +729,9 @@ namespace PocketMilleBornes {
 			this.miRegularo.Text = "Regularo";
 			this.miRegularo.Click += new EventHandler(this.miRegularo_Click);
 			this.miAboutEsperanto.Text = "ESPERANTO";
-			this.miAboutEsperanto.Click += new EventHandler(this.menuItem3_Click);
+			this.miAboutEsperanto.Click += new EventHandler(this.miAboutEsperanto_Click);
 			this.miExit.Text = "Exit";
-			this.miExit.Click += new EventHandler(this.menuItem7_Click);
+			this.miExit.Click += new EventHandler(this.miExit_Click);
 
 			this.miAction.Text = "";
 			this.miAction.Click += new EventHandler(this.miAction_Click);
@@ -744,11 +744,11 @@ namespace PocketMilleBornes {
 			this.Menu = this.mainMenu1;
 			this.Name = "MainForm";
 			this.Text = "Pocket Mille Bornes QVGA";
-			this.Load += new EventHandler(this.Form1_Load);
-			this.Paint += new PaintEventHandler(this.Form1_Paint);
+			this.Load += new EventHandler(this.MainForm_Load);
+			this.Paint += new PaintEventHandler(this.MainForm_Paint);
 			this.MouseDown += new MouseEventHandler(this.MainForm_MouseDown);
 			this.Resize += new EventHandler(this.MainForm_Resize);
-			this.KeyDown += new KeyEventHandler(this.Form1_KeyDown);
+			this.KeyDown += new KeyEventHandler(this.MainForm_KeyDown);
 			this.ResumeLayout(false);
 		}
 		#endregion
@@ -758,16 +758,16 @@ namespace PocketMilleBornes {
 			Application.Run(new MainForm());
 		}
 
-		private void menuItem3_Click(object sender, EventArgs e) {
+		private void miAboutEsperanto_Click(object sender, EventArgs e) {
 			using(AboutDlg dlg = new AboutDlg()) {
 				dlg.ShowDialog();
 			}
 		}
-		private void Form1_KeyDownStub(object sender, System.Windows.Forms.KeyEventArgs e) {
+		private void MainForm_KeyDownStub(object sender, System.Windows.Forms.KeyEventArgs e) {
 			e.Handled = true;
 		}
 
-		private void Form1_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e) {
+		private void MainForm_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e) {
 			if (e.KeyCode == Keys.Return)
 				if (!game.GameStarted) {
 					this.NewGame(Game.GameRule.GAME_RULE_4_PLAYERS, this.Difficulty, this.gameMaxScore);
@@ -827,7 +827,7 @@ namespace PocketMilleBornes {
 		}
 
 		/// <summary>
-		/// This is left empty on purpose. Form1_Paint covers the whole client area from imgMemory,
+		/// This is left empty on purpose. MainForm_Paint covers the whole client area from imgMemory,
 		/// so erasing first would only add flicker.
 		/// </summary>
 		protected override void OnPaintBackground(PaintEventArgs e) {
@@ -1393,14 +1393,14 @@ namespace PocketMilleBornes {
 			MoveCard(cardX, cardY, buddyX, buddyY, c);
 		}
 
-		private void Form1_Paint(object sender, PaintEventArgs e) {
+		private void MainForm_Paint(object sender, PaintEventArgs e) {
 			// Every paint rebuilds the whole back buffer, whatever the clip rectangle, and then
 			// copies it to the screen.
 			this._RefreshScreen();
 			e.Graphics.DrawImage(this.imgMemory, 0, 0);
 		}
 
-		private void Form1_Load(object sender, System.EventArgs e) {
+		private void MainForm_Load(object sender, System.EventArgs e) {
 			this.digitalsImageStream = System.Reflection.Assembly.GetExecutingAssembly().
 				GetManifestResourceStream("PocketMilleBornes.images.digitals.gif");
 			this.digitalsImage = new System.Drawing.Bitmap(this.digitalsImageStream);
@@ -1429,7 +1429,7 @@ namespace PocketMilleBornes {
 			this.Human.SelectedCardChanged += new Player.SelectedCardChangedHandler(OnSelectChanged);
 		}
 
-		private void menuItem7_Click(object sender, System.EventArgs e) {
+		private void miExit_Click(object sender, System.EventArgs e) {
 			Application.Exit();
 		}
 
@@ -1464,7 +1464,7 @@ namespace PocketMilleBornes {
 		private string ApplyLocale(string localeFile, MenuItem sender) {
 			// Painting is detached while the locale swaps its card, table and message images. It
 			// is reattached and forced afterwards.
-			Paint -= new PaintEventHandler(this.Form1_Paint);
+			Paint -= new PaintEventHandler(this.MainForm_Paint);
 			try {
 				Locale.applyLocale(localeFile);
 			} catch (BadSkinFormatException bsfe) {
@@ -1477,7 +1477,7 @@ namespace PocketMilleBornes {
 			Localize();
 			checkSelectedLocale(sender);
 			OnSelectChanged();
-			Paint += new PaintEventHandler(this.Form1_Paint);
+			Paint += new PaintEventHandler(this.MainForm_Paint);
 			this.Refresh();
 			return localeFile;
 		}

@@ -66,7 +66,7 @@ namespace PocketMilleBornes
 			// miOK
 			//
 			this.miOK.Text = "OK";
-			this.miOK.Click += new System.EventHandler(this.menuItem1_Click);
+			this.miOK.Click += new System.EventHandler(this.miOK_Click);
 			//
 			// miMenu
 			//
@@ -76,7 +76,7 @@ namespace PocketMilleBornes
 			// miClearStats
 			//
 			this.miClearStats.Text = "Clear Statistics";
-			this.miClearStats.Click += new System.EventHandler(this.menuItem3_Click);
+			this.miClearStats.Click += new System.EventHandler(this.miClearStats_Click);
 			//
 			// lOverall
 			//
@@ -184,7 +184,7 @@ namespace PocketMilleBornes
 		}
 		#endregion
 
-		private void menuItem1_Click(object sender, System.EventArgs e)
+		private void miOK_Click(object sender, System.EventArgs e)
 		{
 			// Setting DialogResult closes the dialog when it is shown modally.
 			this.DialogResult = DialogResult.OK;
@@ -250,7 +250,7 @@ namespace PocketMilleBornes
 
 		#endregion
 
-		private void menuItem3_Click(object sender, System.EventArgs e)
+		private void miClearStats_Click(object sender, System.EventArgs e)
 		{
 			// Reset winning stats in registry
 			RegistryKey keySoftware = Registry.CurrentUser.CreateSubKey("Software");
