@@ -228,40 +228,40 @@ namespace MilleBornes
                             // it or when it would pass the finishing score.
                             if (c1.Distance == 200 && !table.canUseDistance200)
                             {
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                             }
                             else if (c1.Distance > game.MaxScore - table.Distance)
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                         }
                         else if (c1.isHazard)
                         {
                             // A hazard is dead when the opponent already holds the matching
                             // safety.
                             if (c1.isHazardAccident && enemyTable.hasDrivingAce)
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                             else if (c1.isHazardFlatTire && enemyTable.hasPunctureProof)
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                             else if (c1.isHazardOutOfGas && enemyTable.hasExtraTank)
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                             else if ((c1.isHazardStop || c1.isHazardSpeedLimit) && enemyTable.hasRightOfWay)
                             {
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                             }
                             else if (c1.isHazardSpeedLimit && enemyTable.Distance >= 950)
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                         }
                         else if (c1.isRemedy)
                         {
                             // A remedy is dead when its safety is on the table or already in this
                             // hand, since the safety covers the same hazard.
                             if (c1.isRemedyRepair && (table.hasDrivingAce || getCardByType(Card.CardType.SAFETY_CARD_DRIVING_ACE) != -1))
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                             else if (c1.isRemedySpareTire && (table.hasPunctureProof || getCardByType(Card.CardType.SAFETY_CARD_PUNCTURE_PROOF) != -1))
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                             else if (c1.isRemedyGasoline && (table.hasExtraTank || getCardByType(Card.CardType.SAFETY_CARD_EXTRA_TANK) != -1))
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                             else if ((c1.isRemedyRoll || c1.isRemedyEndOfLimit) && (table.hasRightOfWay || getCardByType(Card.CardType.SAFETY_CARD_RIGHT_OF_WAY) != -1))
-                                pnt = 999;
+                                pnt = Card.MOST_USELESS;
                         }
 
                         c1.Useless = pnt;
@@ -495,7 +495,7 @@ namespace MilleBornes
                             c.Useless = (int)(1.25 * c.Useless);
                         // Don't end on a 50 km
                         if (c.isHazardSpeedLimit && enemyTable.Distance >= 950)
-                            c.Useless = 999;
+                            c.Useless = Card.MOST_USELESS;
                         else
                         {
                             // if current battle card is bad than my card use the bad card

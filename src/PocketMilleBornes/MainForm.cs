@@ -817,7 +817,7 @@ namespace PocketMilleBornes {
 		private void invalidateHand() {
 			// Only the hand strip is invalidated. Paint still redraws the whole buffer, but only
 			// this area is copied to the screen.
-			this.Invalidate(new Rectangle(H_HAND_X - 5, H_HAND_Y - 5, 217, HH2));
+			this.Invalidate(new Rectangle(H_HAND_X - 5, H_HAND_Y - 5, H_HAND_WIDTH + 10, CARD_HEIGHT + 10));
 		}
 
 		private Player Human {
@@ -991,13 +991,13 @@ namespace PocketMilleBornes {
 		private void DrawSafetyState(Graphics g, int x, int y, bool state, Card.CardType ct) {
 			if (!state)
 				return;
-			// The small safety icons are taken from the card cell at index MESSAGE_H (19), which
-			// is row 3, column 4 of the sheet, at source (108, 108).
-			Rectangle rect = GetCardRect(MESSAGE_H);
-			// k is the card type minus AVATAR_WIDTH (15). For k in 0..3 it picks a tile in a 2 x 2
+			// The small safety icons are taken from the card cell at index 19, just after the last
+			// safety, which is row 3, column 4 of the sheet, at source (108, 108).
+			Rectangle rect = GetCardRect(19);
+			// k counts the safeties from Driving Ace. For k in 0..3 it picks a tile in a 2 x 2
 			// grid of 14 x 18 icons: k 0 and 1 are the top row, k 2 and 3 the bottom row. A
 			// right-hand tile is read one pixel further left.
-			int k = (int)ct-AVATAR_WIDTH;
+			int k = ct-Card.CardType.SAFETY_CARD_DRIVING_ACE;
 			int i1 = k/2, j1 = k-2*i1;
 			Rectangle destRect = new Rectangle(x, y, CARD_SMALL_SAFETY_WIDTH, CARD_SMALL_SAFETY_HEIGHT);
 			g.DrawImage(Locale.Current.CardsImageBitmap,destRect,
@@ -1095,8 +1095,8 @@ namespace PocketMilleBornes {
 				t1 = this.game.TableOne;
 			Rectangle rHuman, rComp;
 			if (this.isLandscape) {
-				rHuman = new Rectangle(0,0,9,AVATAR_WIDTH);
-				rComp = new Rectangle(9,0,9,AVATAR_WIDTH);
+				rHuman = new Rectangle(0,0,9,15);
+				rComp = new Rectangle(9,0,9,15);
 
 				int xHuman = x+3;
 				// In landscape the road is vertical, so the score moves the car along y. The car
@@ -1109,8 +1109,8 @@ namespace PocketMilleBornes {
 			} else {
 				// In portrait the road is horizontal, and the car frames are the 15 x 9 versions
 				// below the vertical ones.
-				rHuman = new Rectangle(0,AVATAR_WIDTH,AVATAR_WIDTH,9);
-				rComp = new Rectangle(0,AVATAR_WIDTH+9,AVATAR_WIDTH,9);
+				rHuman = new Rectangle(0,15,15,9);
+				rComp = new Rectangle(0,24,15,9);
 
 				int yHuman = y+3;
 				int xHuman = calculateDistPixels(x, this.ClientSize.Width, this.totalHScore + this.game.TemporaryTurnHumanScore.Score);
@@ -1125,7 +1125,7 @@ namespace PocketMilleBornes {
 			int MILESTONE_SAFETY = 3;
 			// w is the travel length of a car: the road length minus a 3 px margin at each end and
 			// the car length. Example: d = 320 gives w = 320 - 6 - 15 = 299.
-			int w = d - 2 * MILESTONE_SAFETY - AVATAR_WIDTH;
+			int w = d - 2 * MILESTONE_SAFETY - 15;
 			// Score is clamped to the target score. The car starts at the far end (c0 + 3 + w) at
 			// score 0 and reaches c0 + 3 at the target. Example: w 299, score 2500 of 5000 gives
 			// c0 + 3 + 150 (integer division).
@@ -1161,7 +1161,7 @@ namespace PocketMilleBornes {
 			DrawDistance(this.gImg, C_BIG_DISTANCE_INDICATOR_X, C_BIG_DISTANCE_INDICATOR_Y, table2.Distance 					
 				,compForeColor, compBackColor, DIGITAL_BIG_WIDTH, DIGITAL_BIG_HEIGHT, 4, 0);
 			DrawDistance(this.gImg, C_SMALL_DISTANCE_INDICATOR_X, C_SMALL_DISTANCE_INDICATOR_Y, this.game.TotalCompScore	
-				,compForeColor, compBackColor, 9, 10, 5, DIGITAL_BIG_HEIGHT);
+				,compForeColor, compBackColor, DIGITAL_SMALL_WIDTH, DIGITAL_SMALL_HEIGHT, 5, DIGITAL_BIG_HEIGHT);
 
 			DrawStatus(this.gImg, C_STATUS_INDICATOR_X, C_STATUS_INDICATOR_Y, table2);
 		}
@@ -1191,7 +1191,7 @@ namespace PocketMilleBornes {
 			DrawDistance(this.gImg, H_BIG_DISTANCE_INDICATOR_X, H_BIG_DISTANCE_INDICATOR_Y, table.Distance 					
 				,humanForeColor, humanBackColor, DIGITAL_BIG_WIDTH, DIGITAL_BIG_HEIGHT, 4, 0);
 			DrawDistance(this.gImg, H_SMALL_DISTANCE_INDICATOR_X, H_SMALL_DISTANCE_INDICATOR_Y, this.game.TotalHumanScore,	
-				humanForeColor, humanBackColor, 9, 10, 5, DIGITAL_BIG_HEIGHT);
+				humanForeColor, humanBackColor, DIGITAL_SMALL_WIDTH, DIGITAL_SMALL_HEIGHT, 5, DIGITAL_BIG_HEIGHT);
 
 			Card[] cards = human.Hand;
 			for (int i=0; i<cards.Length; i++) {
@@ -1205,9 +1205,7 @@ namespace PocketMilleBornes {
 			// The frame starts 1 px left and above the card so the 2 px pen surrounds it.
 			int selCardX = H_HAND_X - 1 + Human.SelectedCard*30;
 			int selCardY = H_HAND_Y - 1;
-			// MESSAGE_W (37) serves as the frame height here: one pixel more than CARD_HEIGHT,
-			// matching the extra pixel of width.
-			Rectangle rtSelCard = new Rectangle(selCardX, selCardY, CARD_WIDTH+1, MESSAGE_W);
+			Rectangle rtSelCard = new Rectangle(selCardX, selCardY, CARD_WIDTH+1, CARD_HEIGHT+1);
 			gImg.DrawRectangle(penSelectedCard, rtSelCard);
 			penSelectedCard.Dispose();
 
