@@ -22,14 +22,12 @@ namespace MilleBornes
 			Card.CardType.SAFETY_CARD_DRIVING_ACE, Card.CardType.SAFETY_CARD_PUNCTURE_PROOF,
 			Card.CardType.SAFETY_CARD_EXTRA_TANK, Card.CardType.SAFETY_CARD_RIGHT_OF_WAY };
 
-            int cardCount = 0;
             foreach (Card.CardType ct in order)
             {
                 int xCardCount = Card.CardNormalCount(gameRule, ct);
                 for (int xi = 0; xi < xCardCount; xi++)
                 {
                     this.Add(new Card(ct));
-                    cardCount++;
                 }
             }
             this.Shuffle();

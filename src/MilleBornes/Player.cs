@@ -389,9 +389,7 @@ namespace MilleBornes
                     return moveIndex;
 
                 // deal a dezired card 
-                Card.CardType type = table.MoveDeziredCard;
-                int i = getCardByType(type);
-                return i;
+                return getCardByType(table.MoveDeziredCard);
             }
         }
         private bool isGoodToUseSafety(Card c)
@@ -599,8 +597,7 @@ namespace MilleBornes
         {
             // Returns the hand index of the safety that answers the attack, or -1 when there is
             // none.
-            Card.CardType safetyA1 = Card.GetSafetyForAccident(attackType);
-            return getCardByType(safetyA1);
+            return getCardByType(Card.GetSafetyForAccident(attackType));
         }
     }
 }

@@ -888,12 +888,12 @@ namespace PocketMilleBornes {
 			Refresh();
 			SolidBrush magentaBrush = new SolidBrush(Color.Magenta);
 			Rectangle oldRect = new Rectangle(x0, y0, CARD_WIDTH, CARD_HEIGHT);
-			float currX = (float)x0, currY = (float)y0;
+			float currX = x0, currY = y0;
 			// If the start and end points are equal, dist is 0, and _sin, _cos and stepCount are
 			// derived from it.
 			float dist = (float)System.Math.Sqrt((x0-x1)*(x0-x1) + (y0-y1)*(y0-y1));
-			float _sin = (float)(y1-y0)/dist;
-			float _cos = (float)(x1-x0)/dist;
+			float _sin = (y1-y0)/dist;
+			float _cos = (x1-x0)/dist;
 			// Each frame moves MoveSpeed pixels plus one extra pixel per full 50 pixels of
 			// distance. Example: Normal speed gives MoveSpeed 2.0, so a 100 px trip has step 4 and
 			// 25 steps, and a 30 px trip has step 2 and 15 steps.
@@ -1091,8 +1091,6 @@ namespace PocketMilleBornes {
 		}
 
 		private void _DrawCars(int x, int y) {
-			Table t2 = this.game.TableTwo,
-				t1 = this.game.TableOne;
 			Rectangle rHuman, rComp;
 			if (this.isLandscape) {
 				rHuman = new Rectangle(0,0,9,15);
@@ -1470,7 +1468,7 @@ namespace PocketMilleBornes {
 				// A locale whose files fail to load falls back to applyLocale(null) before the
 				// menus are relabelled, and null is returned to be stored as the default.
 				localeFile = null;
-				Locale.applyLocale( (string) null);
+				Locale.applyLocale(null);
 			}
 			Localize();
 			checkSelectedLocale(sender);
@@ -1488,7 +1486,7 @@ namespace PocketMilleBornes {
 		private void checkSelectedLocale(MenuItem mi) {
 			foreach (MenuItem item in this.miLanguage.MenuItems) {
 				// Exactly one language item ends up checked: the one that was clicked.
-				item.Checked = ((object)item == mi);
+				item.Checked = (item == mi);
 			}
 		}
 
