@@ -827,8 +827,8 @@ namespace PocketMilleBornes {
 		}
 
 		/// <summary>
-		/// This is left empty on purpose. MainForm_Paint covers the whole client area from imgMemory,
-		/// so erasing first would only add flicker.
+		/// This is left empty on purpose. MainForm_Paint covers the whole client area from
+		/// imgMemory, so erasing first would only add flicker.
 		/// </summary>
 		protected override void OnPaintBackground(PaintEventArgs e) {
 		}
